@@ -114,7 +114,8 @@ namespace OfferServiceBLL.Service
                 // Offers without InstallLast all complete before any InstallLast offer starts,
                 // because InstallOffers waits for every task in its group.
                 resultMessage += InstallOffers(_offersInstallData.Where(w => w.AllowToInstall && !w.InstallLast).ToList());
-                resultMessage += InstallOffers(_offersInstallData.Where(w => w.AllowToInstall && w.InstallLast).ToList());
+                var installLastMessage = InstallOffers(_offersInstallData.Where(w => w.AllowToInstall && w.InstallLast).ToList());
+                resultMessage += string.IsNullOrEmpty(resultMessage) || string.IsNullOrEmpty(installLastMessage) ? installLastMessage : "\n" + installLastMessage;
 
             }
             
