@@ -37,7 +37,7 @@ namespace Tests
 
         public static void ResetSampleOffers()
         {
-            foreach (var name in new[] { "SampleBrowser", "SampleCleaner", "SampleVpn", "SampleTuner" })
+            foreach (var name in new[] { "SampleBrowser", "SampleCleaner", "SampleTuner" })
             {
                 Registry.CurrentUser.DeleteSubKeyTree(Setup.UninstallKey + name, false);
             }

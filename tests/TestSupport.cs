@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Concurrent;
 using System.IO;
-using Microsoft.Win32;
 using OfferServiceBLL.Model;
 using OfferServiceBLL.Service;
 using Shared.Common.Services;
