@@ -40,8 +40,8 @@ namespace OfferServiceBLL.Service
         /// </summary>
         public bool IsSatisfyReShowDelay(int reShowDelay, string reShowDelayType, string registryName)
         {
-            var lastShown = _serviceParam.RegistryHelper.GetValue(OfferService.LastTimeOfferShownKey, registryName);
-            if (reShowDelay <= 0 || string.IsNullOrEmpty(lastShown))
+            var lastShown = reShowDelay > 0 ? _serviceParam.RegistryHelper.GetValue(OfferService.LastTimeOfferShownKey, registryName) : null;
+            if (string.IsNullOrEmpty(lastShown))
             {
                 return true;
             }
