@@ -20,10 +20,12 @@ namespace Tests
             var log = new LogLines();
             var name = Setup.UniqueName();
 
-            var result = Setup.InstallationService(log, new OfferService(null)).Install(new List<OfferInstallData> { Accepted(name) }, new WizardConfig());
+            var service = Setup.InstallationService(log, new OfferService(null));
+            var result = service.Install(new List<OfferInstallData> { Accepted(name) }, new WizardConfig());
 
             Assert.Equal($"OfferId {name}: installed, exit code 0", result);
             Assert.Contains($"Event OfferInstallComplete({name}, Software, Verified by registry key from Add/Remove programs. try 1, 0)", log.Lines);
+            Assert.Equal(result, service.Install(new List<OfferInstallData> { Accepted(name) }, new WizardConfig()));
         }
 
         [Fact]

@@ -58,11 +58,8 @@ namespace OfferServiceBLL.Model
                                                                         int? timeOut, string installid, object content = null)
         {
             var webResponse = new Shared.Common.Utilities.WebResponse<T>();
-            WebRequest webRequest = CreateWebRequest(hostUri, controllerRoute, method, methodName, urlParams, timeOut, content);
+            WebRequest webRequest = CreateWebRequest(hostUri, controllerRoute, method, methodName, urlParams, timeOut, installid, content);
             var req = webRequest as HttpWebRequest;
-            // The header is added to the request after CreateWebRequest has already written any
-            // body.
-            webRequest.Headers.Add("installid", installid);
             if (req != null)
             {
                 // The status code is set only when the request is an HttpWebRequest. Otherwise
@@ -82,7 +79,7 @@ namespace OfferServiceBLL.Model
         }
 
         private WebRequest CreateWebRequest(string hostUri, string controllerRoute, Method method, string methodName, string urlParams, int? timeOut,
-                                            object content = null)
+                                            string installid, object content = null)
         {
             // Builds the URL as "{host}/{route}/{method}/?{params}". For example, "h", "api",
             // "get", "a=1" gives "h/api/get/?a=1".
@@ -95,6 +92,8 @@ namespace OfferServiceBLL.Model
             }
 
             webRequest.Method = method.ToString();
+            // Headers can no longer be set once the body is being written.
+            webRequest.Headers.Add("installid", installid);
             // A body is written only when content is given. It is sent as UTF-8 JSON and the
             // stream is closed once writing is done.
             if (content != null)

@@ -143,10 +143,10 @@ namespace OfferServiceBLL.Service
             var runtimeOffers = new Dictionary<string, IAsyncResult>();
             foreach (var offer in offersInstallData)
             {
-                // Add throws on a duplicate OfferId, both in this batch and in _offerTasks from an
-                // earlier Install call on the same instance.
+                // Add throws on a duplicate OfferId in this batch; an earlier Install call's task
+                // for the same OfferId in _offerTasks is replaced.
                 runtimeOffers.Add(offer.OfferId, new Func<OfferInstallData, string>(Install).BeginInvoke(offer, null, null));
-                _offerTasks.Add(runtimeOffers.Last().Key, runtimeOffers.Last().Value);
+                _offerTasks[runtimeOffers.Last().Key] = runtimeOffers.Last().Value;
             }
             foreach (var task in runtimeOffers)
             {
