@@ -179,7 +179,7 @@ namespace OfferServiceBLL.Service
             {
                 // realOffer stays null when the offer is unknown; the "!= true" tests then treat
                 // it as not yet reported, so its event is sent.
-                var realOffer = _allOffers.Count > 0 ? _allOffers?.FirstOrDefault((o => o.OfferId == offer.OfferId)) : null;
+                var realOffer = _allOffers.FirstOrDefault(o => o.OfferId == offer.OfferId);
 
                 // Set LastTimeOfferShown
                 if (offer.AllowToShow == true)
@@ -260,18 +260,16 @@ namespace OfferServiceBLL.Service
             // Values outside the enum reach the default branch and are sent using their numeric
             // text.
             var rejectionReason = (OfferRejectionReason)offerInstallData.OfferRejectionReason;
+            switch (rejectionReason)
             {
-                switch (rejectionReason)
-                {
-                    case OfferRejectionReason.None:
-                        return;
-                    case OfferRejectionReason.SkipAll:
-                        _eventService.OfferSkipped(offerInstallData.OfferId, offerInstallData.OfferType.ToString(), offerInstallData.OfferPageIndex);
-                        break;
-                    default:
-                        _eventService.BundleOfferRejected(rejectionReason.ToString(), offerInstallData.OfferId, offerInstallData.OfferType.ToString(), offerInstallData.RatePredictId);
-                        break;
-                }
+                case OfferRejectionReason.None:
+                    return;
+                case OfferRejectionReason.SkipAll:
+                    _eventService.OfferSkipped(offerInstallData.OfferId, offerInstallData.OfferType.ToString(), offerInstallData.OfferPageIndex);
+                    break;
+                default:
+                    _eventService.BundleOfferRejected(rejectionReason.ToString(), offerInstallData.OfferId, offerInstallData.OfferType.ToString(), offerInstallData.RatePredictId);
+                    break;
             }
         }
 
