@@ -18,7 +18,7 @@ namespace OfferServiceBLL.Extensions
         /// Accepts only digits and a decimal point. A sign, thousands separator or surrounding
         /// whitespace makes the parse fail.
         /// </summary>
-        public static bool TryParsInENCulture(String str, out float value)
+        public static bool TryParseInENCulture(String str, out float value)
         {
             return float.TryParse(str, NumberStyles.AllowDecimalPoint, enCulture, out value);
         }
